@@ -125,13 +125,13 @@ namespace OutlookAddIn
         private void OnToolbarManageResourcesClick(Office.CommandBarButton cmdBarbutton, ref bool cancel)
         {
             #region check license status
-            if (this.datastore.GetProductState == ProductState.Free)
+            if (this.datastore.GetProductState == ProductState.ExpiredTrial)
             {
                 MessageBox.Show(WAITMSG);
             }
             // A Free state shows the expiry message and then the buy dialog. A trial state shows
             // only the buy dialog. In both cases the action then carries on.
-            if (this.datastore.GetProductState == ProductState.InTrial || this.datastore.GetProductState == ProductState.Free)
+            if (this.datastore.GetProductState == ProductState.Trial || this.datastore.GetProductState == ProductState.ExpiredTrial)
             {
                 this.buyMe.ShowDialog();
                 this.buyMe = null;
@@ -164,11 +164,11 @@ namespace OutlookAddIn
             Outlook.ContactItem newcontact = null;
 
             #region check license status
-            if (this.datastore.GetProductState == ProductState.Free)
+            if (this.datastore.GetProductState == ProductState.ExpiredTrial)
             {
                 MessageBox.Show(WAITMSG);
             }
-            if (this.datastore.GetProductState == ProductState.InTrial || this.datastore.GetProductState == ProductState.Free)
+            if (this.datastore.GetProductState == ProductState.Trial || this.datastore.GetProductState == ProductState.ExpiredTrial)
             {
                 this.buyMe.ShowDialog();
                 this.buyMe = null;
@@ -461,11 +461,11 @@ namespace OutlookAddIn
             }
 
             #region check license status
-            if (this.datastore.GetProductState == ProductState.Free)
+            if (this.datastore.GetProductState == ProductState.ExpiredTrial)
             {
                 MessageBox.Show(WAITMSG);
             }
-            if (this.datastore.GetProductState == ProductState.InTrial || this.datastore.GetProductState == ProductState.Free)
+            if (this.datastore.GetProductState == ProductState.Trial || this.datastore.GetProductState == ProductState.ExpiredTrial)
             {
                 this.buyMe.ShowDialog();
                 this.buyMe = null;
