@@ -25,7 +25,6 @@ namespace OutlookAddIn
         private Office.CommandBarButton toolbarButtonRoomAdd;
         private Office.CommandBarButton toolbarButtonManageResources;
         private Office.CommandBarPopup popup;
-        private GroupsControl manageGroups;
         private Ellelin.ClientStorage.DataStore datastore;
         private OutlookAddIn.BuyNow.BuyNowForm buyMe;
 
@@ -142,14 +141,14 @@ namespace OutlookAddIn
                 this.datastore.DataStoreFactory(this.buyMe);
             }
             #endregion
-            manageGroups = null;
+            GroupsControl manageGroups = null;
             // The previous groups window is released and collected before a new one is built over
             // the same Outlook folders.
             GC.Collect();  // IMPORTANT: force garbage collection to prevent ACCESS denied and lurking old versions
             manageGroups = new GroupsControl(applicationObject); 
             // Owning the WPF dialog by the current foreground window keeps it in front of Outlook
             // and on the taskbar.
-            System.Windows.Interop.WindowInteropHelper windowHelper = new System.Windows.Interop.WindowInteropHelper(this.manageGroups);
+            System.Windows.Interop.WindowInteropHelper windowHelper = new System.Windows.Interop.WindowInteropHelper(manageGroups);
             // FAILURE to set a parent Window will eliminate the Taskbar representation 
             windowHelper.Owner = (IntPtr)GetForegroundWindow();
             manageGroups.ShowDialog();
