@@ -262,21 +262,21 @@ namespace OutlookAddIn
                 {
                     maincontactfolder.Folders.Add(QuickRoom1, Outlook.OlDefaultFolders.olFolderContacts);
                     quickroomfolder1 = maincontactfolder.Folders[QuickRoom1] as Outlook.Folder;
-                    // New folders get their internal name as Description. The dialog labels, by
-                    // contrast, use "Group A/B/C" when the Description is blank.
-                    quickroomfolder1.Description = QuickRoom1;
+                    // New folders get the default label as Description, as the dialog labels do
+                    // when the Description is blank.
+                    quickroomfolder1.Description = QuickRoom1Label;
                 }
                 if (quickroomfolder2 == null)
                 {
                     maincontactfolder.Folders.Add(QuickRoom2, Outlook.OlDefaultFolders.olFolderContacts);
                     quickroomfolder2 = maincontactfolder.Folders[QuickRoom2] as Outlook.Folder;
-                    quickroomfolder2.Description = QuickRoom2;
+                    quickroomfolder2.Description = QuickRoom2Label;
                 }
                 if (quickroomfolder3 == null)
                 {
                     maincontactfolder.Folders.Add(QuickRoom3, Outlook.OlDefaultFolders.olFolderContacts);
                     quickroomfolder3 = maincontactfolder.Folders[QuickRoom3] as Outlook.Folder;
-                    quickroomfolder3.Description = QuickRoom3;
+                    quickroomfolder3.Description = QuickRoom3Label;
                 }
                 #endregion
 
@@ -453,10 +453,9 @@ namespace OutlookAddIn
             }
             else
             {
-                // Without a wrapper the code below still reads wrapper.LastFullName, so execution
-                // continues on a null wrapper.
+                // Without a wrapper there is no meeting to add a room to, so the click ends here.
                 MessageBox.Show("Internal QuickRoom error.", QuickRoomPopupCaption);
-                isFirstTimeLock = true;
+                return;
             }
 
             #region check license status

@@ -5,9 +5,6 @@ using Ellelin.ClientStorage;
 using Ellelin.Encryption;
 using Xunit;
 
-// The forms of the add-in's tests share one display.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace QuickRoom.Tests
 {
     /// <summary>
