@@ -6,8 +6,7 @@ rooms="$(realpath "${1:-$(dirname "$0")/../../stubs/Outlook/rooms.txt}")"
 cd "$(dirname "$0")/../.."
 built="$(dotnet build examples/OutlookHost/OutlookHost.csproj -nologo -v q 2>&1)" || { echo "$built"; exit 1; }
 host=examples/OutlookHost/bin/Debug/net48/OutlookHost.exe
-if [ -n "$DISPLAY" ]; then
-    mono "$host" "$rooms"
-else
-    xvfb-run -a mono "$host" "$rooms"
-fi
+display=()
+[ -n "$DISPLAY" ] || display=(xvfb-run -a)
+# The browser and activation server stand-ins are in place while the host runs.
+stubs/with-stand-ins "${display[@]}" mono "$host" "$rooms"
