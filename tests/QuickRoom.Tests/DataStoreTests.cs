@@ -12,7 +12,7 @@ namespace QuickRoom.Tests
     /// </summary>
     public class DataStoreTests : IDisposable
     {
-        public static DataStore Open()
+        internal static DataStore Open()
         {
             DataStore store = new DataStore();
             store.DataStoreFactory(null);
@@ -49,7 +49,7 @@ namespace QuickRoom.Tests
         /// <summary>
         /// Removes the store, so that the next DataStore starts a new trial.
         /// </summary>
-        public static void Reset()
+        internal static void Reset()
         {
             foreach (string file in StoreFiles())
                 File.Delete(file);
