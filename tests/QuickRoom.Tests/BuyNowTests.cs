@@ -45,8 +45,10 @@ namespace QuickRoom.Tests
         {
             for (int tries = 0; tries < 100; tries++)
             {
-                string line = File.ReadAllLines(file).FirstOrDefault(text => text.StartsWith(prefix));
-                if (line != null && File.ReadAllText(file).Contains(line + "\n"))
+                // Only lines already ended by a newline are whole.
+                string[] lines = File.ReadAllText(file).Split('\n');
+                string line = lines.Take(lines.Length - 1).FirstOrDefault(text => text.StartsWith(prefix));
+                if (line != null)
                     return line;
                 Thread.Sleep(100);
             }
