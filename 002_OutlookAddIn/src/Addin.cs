@@ -680,7 +680,8 @@ namespace OutlookAddIn
                 #region search one folder for free room
                 //Availability resolutions are every 30-minutes. Each character of the 30 equals specific half-hour
                 //listed against 24-hour clock going to following day (12:00AM), thus 48-half hours.  Ex. 00:00 -> 11:30PM
-                for (int idxBusy = idxBusyStart; idxBusy < (idxBusyStart + (int)Math.Ceiling((double)difference.TotalMinutes / 30)); idxBusy++)
+                //The minutes into the first half hour count too, so a 09:45-10:15 meeting checks 09:30 and 10:00.
+                for (int idxBusy = idxBusyStart; idxBusy < (idxBusyStart + (int)Math.Ceiling((double)(difference.TotalMinutes + meetingStartDateTime.Minute % 30) / 30)); idxBusy++)
                 {
                     // Any character other than "0" (tentative, busy or out of office) makes the
                     // room unavailable and stops the scan for this room.

@@ -142,13 +142,13 @@ namespace QuickRoom.Tests
         }
 
         /// <summary>
-        /// An appointment on 2026-12-15 from start to end, open and shown in an inspector.
+        /// An appointment on 2026-12-15 from start to end (in hours, 10.25 is 10:15), open and shown in an inspector.
         /// </summary>
-        private static Outlook.Inspector OpenAppointment(Outlook.Application outlook, int startHour, int endHour)
+        private static Outlook.Inspector OpenAppointment(Outlook.Application outlook, double startHour, double endHour)
         {
             Outlook.AppointmentItem appointment = (Outlook.AppointmentItem)outlook.CreateItem(Outlook.OlItemType.olAppointmentItem);
-            appointment.Start = new DateTime(2026, 12, 15, startHour, 0, 0);
-            appointment.End = new DateTime(2026, 12, 15, endHour, 0, 0);
+            appointment.Start = new DateTime(2026, 12, 15).AddHours(startHour);
+            appointment.End = new DateTime(2026, 12, 15).AddHours(endHour);
             Outlook.Inspector inspector = outlook.Inspectors.Add(appointment);
             inspector.Display();
             return inspector;
@@ -232,6 +232,15 @@ namespace QuickRoom.Tests
                 Assert.Equal(new[] { "Garden Room" }, answerer.OfferedRooms);
             }
             Assert.Equal(new[] { "True Garden Room" }, RecipientNames(inspector));
+            inspector.Close();
+
+            // 10:15-10:45 reaches into Lake Room's busy half hour from 10:30.
+            inspector = OpenAppointment(outlook, 10.25, 10.75);
+            using (DialogAnswerer answerer = new DialogAnswerer())
+            {
+                addin.OnQuickRoomRibbonClick(new RibbonControl("GroupA", inspector));
+                Assert.Equal(new[] { "Board Room", "Garden Room" }, answerer.OfferedRooms);
+            }
             inspector.Close();
         }
 
