@@ -301,6 +301,7 @@ namespace OutlookAddIn
                         {
                             MessageBox.Show("A selected room or resource [" +
                                 rcp.Name + "] could not be converted from recipient to contact");
+                            continue;
                         }
                         #endregion
                         #region save Contact to default Contacts folder
@@ -654,68 +655,73 @@ namespace OutlookAddIn
 
             ProgressWin.Show(new WindowWrapper((IntPtr)GetForegroundWindow()));
  
-            foreach (Outlook.ContactItem ctctitem in quickroomItems)
+            try
             {
-                string rowExtract;
-
-                rcp_Email = this.applicationObject.Session.CreateRecipient(ctctitem.Email1Address);
-
-                if (!rcp_Email.Resolve())
+                foreach (Outlook.ContactItem ctctitem in quickroomItems)
                 {
-                    MessageBox.Show("[" + ctctitem.FullName + "] is not in the Global Address List. " +
-                        "QuickRoom2 will continue searching, but you will need to edit or delete " + 
-                        "this resource using the [Manage Resources] dialog.", QuickRoomPopupCaption);
-                    // A contact that does not resolve is counted as not free and skipped, but the
-                    // progress bar still advances so it reaches the item total.
-                    isRoomFree = false;
-                    rcp_Email = null;
-                    ProgressWin.incrementProgress();
-                    continue;
-                }
+                    string rowExtract;
 
-                // FreeBusy is requested in 30-minute slots from the meeting start; each character
-                // of the returned string is one slot, and "0" means free. The index arithmetic
-                // below assumes that one character equals one half hour.
-                rowExtract = rcp_Email.FreeBusy(meetingStartDateTime, 30, false);
-                #region search one folder for free room
-                //Availability resolutions are every 30-minutes. Each character of the 30 equals specific half-hour
-                //listed against 24-hour clock going to following day (12:00AM), thus 48-half hours.  Ex. 00:00 -> 11:30PM
-                //The minutes into the first half hour count too, so a 09:45-10:15 meeting checks 09:30 and 10:00.
-                for (int idxBusy = idxBusyStart; idxBusy < (idxBusyStart + (int)Math.Ceiling((double)(difference.TotalMinutes + meetingStartDateTime.Minute % 30) / 30)); idxBusy++)
-                {
-                    // Any character other than "0" (tentative, busy or out of office) makes the
-                    // room unavailable and stops the scan for this room.
-                    if (rowExtract.Substring(idxBusy, 1) != "0")
+                    rcp_Email = this.applicationObject.Session.CreateRecipient(ctctitem.Email1Address);
+
+                    if (!rcp_Email.Resolve())
                     {
+                        MessageBox.Show("[" + ctctitem.FullName + "] is not in the Global Address List. " +
+                            "QuickRoom2 will continue searching, but you will need to edit or delete " + 
+                            "this resource using the [Manage Resources] dialog.", QuickRoomPopupCaption);
+                        // A contact that does not resolve is counted as not free and skipped, but the
+                        // progress bar still advances so it reaches the item total.
                         isRoomFree = false;
                         rcp_Email = null;
-                        break;
+                        ProgressWin.incrementProgress();
+                        continue;
                     }
-                    else
+
+                    // FreeBusy is requested in 30-minute slots from the meeting start; each character
+                    // of the returned string is one slot, and "0" means free. The index arithmetic
+                    // below assumes that one character equals one half hour.
+                    rowExtract = rcp_Email.FreeBusy(meetingStartDateTime, 30, false);
+                    #region search one folder for free room
+                    //Availability resolutions are every 30-minutes. Each character of the 30 equals specific half-hour
+                    //listed against 24-hour clock going to following day (12:00AM), thus 48-half hours.  Ex. 00:00 -> 11:30PM
+                    //The minutes into the first half hour count too, so a 09:45-10:15 meeting checks 09:30 and 10:00.
+                    for (int idxBusy = idxBusyStart; idxBusy < (idxBusyStart + (int)Math.Ceiling((double)(difference.TotalMinutes + meetingStartDateTime.Minute % 30) / 30)); idxBusy++)
                     {
-                        // isRoomFree is reset per slot, so only a run where every slot is "0"
-                        // leaves it true. A room whose range has zero slots keeps the value
-                        // carried over from the previous room.
-                        isRoomFree = true;
+                        // Any character other than "0" (tentative, busy or out of office) makes the
+                        // room unavailable and stops the scan for this room.
+                        if (rowExtract.Substring(idxBusy, 1) != "0")
+                        {
+                            isRoomFree = false;
+                            rcp_Email = null;
+                            break;
+                        }
+                        else
+                        {
+                            // isRoomFree is reset per slot, so only a run where every slot is "0"
+                            // leaves it true. A room whose range has zero slots keeps the value
+                            // carried over from the previous room.
+                            isRoomFree = true;
+                        }
                     }
-                }
-                #endregion
+                    #endregion
 
-                #region ADD new free room TO AVAILABLE ROOMS
-                if (isRoomFree)
-                {
-                    availableRooms.Add(rcp_Email.Name);
-                    availableRecipients.Add(rcp_Email);
-                    // Reset after each add so the next contact starts from a cleared state rather
-                    // than inheriting "free".
-                    isRoomFree = false;
-                    rcp_Email = null; 
+                    #region ADD new free room TO AVAILABLE ROOMS
+                    if (isRoomFree)
+                    {
+                        availableRooms.Add(rcp_Email.Name);
+                        availableRecipients.Add(rcp_Email);
+                        // Reset after each add so the next contact starts from a cleared state rather
+                        // than inheriting "free".
+                        isRoomFree = false;
+                        rcp_Email = null; 
+                    }
+                    #endregion
+                    ProgressWin.incrementProgress();
                 }
-                #endregion
-                ProgressWin.incrementProgress();
             }
-
-            ProgressWin.Close();
+            finally
+            {
+                ProgressWin.Close();
+            }
 
             if (availableRooms.Count > 0)
             {
