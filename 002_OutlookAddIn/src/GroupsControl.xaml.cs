@@ -179,6 +179,21 @@ namespace OutlookAddIn
                     ((Outlook.ContactItem)outlookfolder.Items[i]).Delete();
                 }
             }
+
+            // Rooms moved in from another group (blank originalHeader) have no contact here yet;
+            // each gets one, saved and then moved into the folder as Add Resources does.
+            foreach (RoomTreeViewItem treenode in rtvi.Items)
+            {
+                if (treenode.originalHeader == "")
+                {
+                    myCI = applicationObject.CreateItem(Outlook.OlItemType.olContactItem) as Outlook.ContactItem;
+                    myCI.Email1Address = treenode.Tag as string;
+                    myCI.FullName = treenode.Header.ToString();
+                    myCI.JobTitle = treenode.sortindex.ToString("Sort00000000.00000000");
+                    myCI.Save();
+                    myCI.Move(outlookfolder);
+                }
+            }
         }
         /// <summary>
         /// Builds the three roots in folder order with sortindex 10, 20 and 30. A missing folder
@@ -338,6 +353,8 @@ namespace OutlookAddIn
                 testit2.sortindex = indexer;
                 testit2.Header = myItem.FullName;
                 testit2.originalHeader = myItem.FullName;
+                // Tag keeps the contact's address, which a room moved to another group takes along.
+                testit2.Tag = myItem.Email1Address;
                 testit2.Name = "N" + System.Guid.NewGuid().ToString("N");
                 someChild = testit2;
                 roottier.Items.Add(someChild);
@@ -348,7 +365,6 @@ namespace OutlookAddIn
 
         private void groupTreeView_DragOver(object sender, System.Windows.DragEventArgs e)
         {
-            System.Windows.MessageBox.Show("Drag over event");
             try
             {
                 Point currentPosition = e.GetPosition(groupTreeView);
@@ -374,22 +390,22 @@ namespace OutlookAddIn
             }
             catch (Exception)
             {
-                // do nothing
+                // A target that cannot be checked takes no drop.
+                e.Effects = System.Windows.DragDropEffects.None;
             }
         }
 
         private void groupTreeView_Drop(object sender, System.Windows.DragEventArgs e)
         {
-            System.Windows.MessageBox.Show("Drop event");
             try
             {
-                // Effects default to None. Only a drop onto a tree item during an active drag
+                // Effects default to None. Only a drop onto a valid target during an active drag
                 // reports Move, which MouseMove checks after DoDragDrop returns.
                 e.Effects = System.Windows.DragDropEffects.None;
                 e.Handled = true;
                 // Verify that this is a valid drop and then store the drop target
                 TreeViewItem TargetItem = GetNearestContainer(e.OriginalSource as UIElement);
-                if (TargetItem != null && draggedItem != null)
+                if (TargetItem != null && draggedItem != null && CheckDropTarget(draggedItem, TargetItem))
                 {
                     _target = TargetItem;
                     e.Effects = System.Windows.DragDropEffects.Move;
@@ -453,7 +469,8 @@ namespace OutlookAddIn
 
         /// <summary>
         /// A valid target has different header text, the source must sit inside another tree item
-        /// (so roots cannot be dragged), and the target must not be the source or lie below it.
+        /// (so roots cannot be dragged), the target must not be the source or lie below it, and the
+        /// target must be a group root, the only level that Close writes to Outlook.
         /// </summary>
         private bool CheckDropTarget(TreeViewItem _sourceItem, TreeViewItem _targetItem)
         {
@@ -465,6 +482,7 @@ namespace OutlookAddIn
             if (!_sourceItem.Header.ToString().Equals(_targetItem.Header.ToString()) 
                     && FindVisualParent<TreeViewItem>(_sourceItem) != null
                     && !targetIsChild(_sourceItem, _targetItem)
+                    && FindVisualParent<TreeViewItem>(_targetItem) == null
                 )
             {
                 _isEqual = true;
@@ -503,7 +521,10 @@ namespace OutlookAddIn
                     else if (!isRoot)
                     {
                         ParentItem.Items.Remove(_sourceItem);
+                        ((RoomTreeViewItem)ParentItem).dirty = true;
                     }
+                    // Both groups are written back to Outlook on Close.
+                    ((RoomTreeViewItem)_targetItem).dirty = true;
                 }
                 catch
                 {
@@ -513,17 +534,18 @@ namespace OutlookAddIn
         }
 
         /// <summary>
-        /// Copies Header and Name recursively under _targetItem. The copies are plain TreeViewItems
-        /// with no sortindex, originalHeader or dirty. Returns true as soon as a descendant holds
-        /// the same Header object as _root.
+        /// Copies Header, Name and Tag recursively under _targetItem. The copies are RoomTreeViewItems
+        /// with sortindex 0 and a blank originalHeader, so Close makes their contacts. Returns true as
+        /// soon as a descendant holds the same Header object as _root.
         /// </summary>
         public bool addChild(TreeViewItem _sourceItem, TreeViewItem _targetItem, TreeViewItem _root)
         {
             //Reconstructing the Source and adding to target
-            TreeViewItem ChildItem = new TreeViewItem();
+            TreeViewItem ChildItem = new RoomTreeViewItem();
             bool isRoot = false;
             ChildItem.Header = _sourceItem.Header;
             ChildItem.Name = _sourceItem.Name;
+            ChildItem.Tag = _sourceItem.Tag;
             _targetItem.Items.Add(ChildItem);
             foreach (TreeViewItem subItem in _sourceItem.Items)
             {
@@ -540,7 +562,7 @@ namespace OutlookAddIn
 
         /// <summary>
         /// True when _compareItem or one of its logical ancestors holds the same Header object as
-        /// _sourceItem. Walks Parent upward until it reaches null.
+        /// _sourceItem. Walks Parent upward until it reaches the tree view, which is no tree item.
         /// </summary>
         public bool targetIsChild(TreeViewItem _sourceItem, TreeViewItem _compareItem)
         {
@@ -558,7 +580,7 @@ namespace OutlookAddIn
                 return true;
             }
 
-            TreeViewItem ParentItem = (TreeViewItem)_compareItem.Parent;
+            TreeViewItem ParentItem = _compareItem.Parent as TreeViewItem;
 
             if (ParentItem == null)
             {
