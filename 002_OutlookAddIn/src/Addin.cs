@@ -128,8 +128,8 @@ namespace OutlookAddIn
             {
                 MessageBox.Show(WAITMSG);
             }
-            // A Free state shows the expiry message and then the buy dialog. A trial state shows
-            // only the buy dialog. In both cases the action then carries on.
+            // An ExpiredTrial state shows the expiry message and then the buy dialog. A Trial state
+            // shows only the buy dialog. In both cases the action then carries on.
             if (this.datastore.GetProductState == ProductState.Trial || this.datastore.GetProductState == ProductState.ExpiredTrial)
             {
                 this.buyMe.ShowDialog();
