@@ -83,8 +83,7 @@ namespace OutlookAddIn
             mapi = applicationObject.GetNamespace("mapi");
             backoffice = mapi.GetDefaultFolder(Outlook.OlDefaultFolders.olFolderContacts) as Outlook.Folder;
             
-            int testex = index;
-            switch(testex)
+            switch(index)
             {
                 case 0:
                     // Indexing a missing subfolder throws, so the catch creates it as a contacts
@@ -333,14 +332,13 @@ namespace OutlookAddIn
         {
             RoomTreeViewItem someChild;
             float indexer = 10;
-            RoomTreeViewItem testit = new RoomTreeViewItem(); 
-            testit.sortindex = myindex;
-            testit.Header = roomtier;
-            testit.originalHeader = roomtier;
+            RoomTreeViewItem roottier = new RoomTreeViewItem();
+            roottier.sortindex = myindex;
+            roottier.Header = roomtier;
+            roottier.originalHeader = roomtier;
             // Name must be a valid identifier. The "N" prefix guarantees a leading letter, and the
             // Guid "N" format gives 32 hex digits with no hyphens.
-            testit.Name = "N" + System.Guid.NewGuid().ToString("N");
-            RoomTreeViewItem roottier = testit;
+            roottier.Name = "N" + System.Guid.NewGuid().ToString("N");
             groupTreeView.Items.Add(roottier);
 
             if (myItems == null) return;
@@ -349,14 +347,13 @@ namespace OutlookAddIn
             // throws here.
             foreach (Outlook.ContactItem myItem in myItems)
             {
-                RoomTreeViewItem testit2 = new RoomTreeViewItem(); ;
-                testit2.sortindex = indexer;
-                testit2.Header = myItem.FullName;
-                testit2.originalHeader = myItem.FullName;
+                someChild = new RoomTreeViewItem();
+                someChild.sortindex = indexer;
+                someChild.Header = myItem.FullName;
+                someChild.originalHeader = myItem.FullName;
                 // Tag keeps the contact's address, which a room moved to another group takes along.
-                testit2.Tag = myItem.Email1Address;
-                testit2.Name = "N" + System.Guid.NewGuid().ToString("N");
-                someChild = testit2;
+                someChild.Tag = myItem.Email1Address;
+                someChild.Name = "N" + System.Guid.NewGuid().ToString("N");
                 roottier.Items.Add(someChild);
                 indexer = indexer + 10;
             }
