@@ -78,10 +78,10 @@ namespace OutlookAddIn
         private void updateOutlook(RoomTreeViewItem rtv, int index)
         {
             Outlook.NameSpace mapi;
-            Outlook.Folder backoffice;
-            Outlook.Folder qr1 = null;
+            Outlook.Folder maincontactfolder;
+            Outlook.Folder quickroomfolder = null;
             mapi = applicationObject.GetNamespace("mapi");
-            backoffice = mapi.GetDefaultFolder(Outlook.OlDefaultFolders.olFolderContacts) as Outlook.Folder;
+            maincontactfolder = mapi.GetDefaultFolder(Outlook.OlDefaultFolders.olFolderContacts) as Outlook.Folder;
             
             switch(index)
             {
@@ -90,38 +90,38 @@ namespace OutlookAddIn
                     // folder and then looks it up again.
                     try
                     {
-                        qr1 = backoffice.Folders[QuickRoom1] as Outlook.Folder;
+                        quickroomfolder = maincontactfolder.Folders[QuickRoom1] as Outlook.Folder;
                     }
                     catch
                     {
-                        backoffice.Folders.Add(QuickRoom1, Outlook.OlDefaultFolders.olFolderContacts);
-                        qr1 = backoffice.Folders[QuickRoom1] as Outlook.Folder;
+                        maincontactfolder.Folders.Add(QuickRoom1, Outlook.OlDefaultFolders.olFolderContacts);
+                        quickroomfolder = maincontactfolder.Folders[QuickRoom1] as Outlook.Folder;
                     }
-                    updateOutlookGroup(qr1, rtv);
+                    updateOutlookGroup(quickroomfolder, rtv);
                     break;
                 case 1:
                     try
                     {
-                        qr1 = backoffice.Folders[QuickRoom2] as Outlook.Folder;
+                        quickroomfolder = maincontactfolder.Folders[QuickRoom2] as Outlook.Folder;
                     }
                     catch
                     {
-                        backoffice.Folders.Add(QuickRoom2, Outlook.OlDefaultFolders.olFolderContacts);
-                        qr1 = backoffice.Folders[QuickRoom2] as Outlook.Folder;
+                        maincontactfolder.Folders.Add(QuickRoom2, Outlook.OlDefaultFolders.olFolderContacts);
+                        quickroomfolder = maincontactfolder.Folders[QuickRoom2] as Outlook.Folder;
                     }
-                    updateOutlookGroup(qr1, rtv);
+                    updateOutlookGroup(quickroomfolder, rtv);
                     break;
                 case 2:
                     try
                     {
-                        qr1 = backoffice.Folders[QuickRoom3] as Outlook.Folder;
+                        quickroomfolder = maincontactfolder.Folders[QuickRoom3] as Outlook.Folder;
                     }
                     catch
                     {
-                        backoffice.Folders.Add(QuickRoom3, Outlook.OlDefaultFolders.olFolderContacts);
-                        qr1 = backoffice.Folders[QuickRoom3] as Outlook.Folder;
+                        maincontactfolder.Folders.Add(QuickRoom3, Outlook.OlDefaultFolders.olFolderContacts);
+                        quickroomfolder = maincontactfolder.Folders[QuickRoom3] as Outlook.Folder;
                     }
-                    updateOutlookGroup(qr1, rtv);
+                    updateOutlookGroup(quickroomfolder, rtv);
                     break;
                 default:
                     break;
@@ -201,34 +201,34 @@ namespace OutlookAddIn
         private void Grid_Initialized(object sender, EventArgs e)
         {
             Outlook.NameSpace mapi;
-            Outlook.Folder backoffice;
-            Outlook.Folder qr1 = null;
-            Outlook.Items i = null;
+            Outlook.Folder maincontactfolder;
+            Outlook.Folder quickroomfolder = null;
+            Outlook.Items quickroomItems = null;
             string sortField = "JobTitle";
 
             mapi = this.applicationObject.GetNamespace("mapi");
-            backoffice = mapi.GetDefaultFolder(Outlook.OlDefaultFolders.olFolderContacts) as Outlook.Folder;
+            maincontactfolder = mapi.GetDefaultFolder(Outlook.OlDefaultFolders.olFolderContacts) as Outlook.Folder;
             
             try
             {
                 // Indexing throws when the folder does not exist; in that case an empty group is
                 // loaded.
-                qr1 = backoffice.Folders[QuickRoom1] as Outlook.Folder;
+                quickroomfolder = maincontactfolder.Folders[QuickRoom1] as Outlook.Folder;
             }
             catch 
             {
-                qr1 = null;
+                quickroomfolder = null;
             }
             
-            if (qr1 != null)
+            if (quickroomfolder != null)
             {
                 // get a container for all the rooms
                 try
                 {
-                    i = qr1.Items;
+                    quickroomItems = quickroomfolder.Items;
                     // Sorts ascending on the padded key that updateOutlookGroup writes to
                     // JobTitle, so rooms reload in their saved order.
-                    i.Sort("[" + sortField + "]", false);
+                    quickroomItems.Sort("[" + sortField + "]", false);
                 }
                 catch(System.Exception ex)
                 {
@@ -237,12 +237,12 @@ namespace OutlookAddIn
                 
                 // A blank Description is filled in on the Outlook folder itself, not just in the
                 // tree.
-                if (qr1.Description == null || qr1.Description.Trim() == "")
+                if (quickroomfolder.Description == null || quickroomfolder.Description.Trim() == "")
                 {
-                    qr1.Description = QuickRoom1Label;
+                    quickroomfolder.Description = QuickRoom1Label;
                 }
                 
-                this.loadTree(i, qr1.Description, 10);
+                this.loadTree(quickroomItems, quickroomfolder.Description, 10);
             }
             else
             {
@@ -250,34 +250,34 @@ namespace OutlookAddIn
             }
 
 
-            //// second qr1
+            //// second folder
             try
             {
-                qr1 = backoffice.Folders[QuickRoom2] as Outlook.Folder;
+                quickroomfolder = maincontactfolder.Folders[QuickRoom2] as Outlook.Folder;
             }
             catch
             {
-                qr1 = null;
+                quickroomfolder = null;
             }
-            if (qr1 != null)
+            if (quickroomfolder != null)
             {
                 // get a container for all the rooms
                 try
                 {
-                    i = qr1.Items;
-                    i.Sort("[" + sortField + "]", false);
+                    quickroomItems = quickroomfolder.Items;
+                    quickroomItems.Sort("[" + sortField + "]", false);
                 }
                 catch (System.Exception ex)
                 {
                     System.Windows.Forms.MessageBox.Show("Could not sort QuickRoom resource list [2QuickRoom]. Will load in random order.", "QuickRoom");
                 }
 
-                if (qr1.Description == null || qr1.Description.Trim() == "")
+                if (quickroomfolder.Description == null || quickroomfolder.Description.Trim() == "")
                 {
-                    qr1.Description = QuickRoom2Label;
+                    quickroomfolder.Description = QuickRoom2Label;
                 }
 
-                this.loadTree(i, qr1.Description, 20);
+                this.loadTree(quickroomItems, quickroomfolder.Description, 20);
             }
             else
             {
@@ -287,31 +287,31 @@ namespace OutlookAddIn
 
             try
             {
-                qr1 = backoffice.Folders[QuickRoom3] as Outlook.Folder;
+                quickroomfolder = maincontactfolder.Folders[QuickRoom3] as Outlook.Folder;
             }
             catch
             {
-                qr1 = null;
+                quickroomfolder = null;
             }
-            if (qr1 != null)
+            if (quickroomfolder != null)
             {
                 // get a container for all the rooms
                 try
                 {
-                    i = qr1.Items;
-                    i.Sort("[" + sortField + "]", false);
+                    quickroomItems = quickroomfolder.Items;
+                    quickroomItems.Sort("[" + sortField + "]", false);
                 }
                 catch (System.Exception ex)
                 {
                     System.Windows.Forms.MessageBox.Show("Could not sort QuickRoom resource list [3QuickRoom]. Will load in random order.", "QuickRoom");
                 }
 
-                if (qr1.Description == null || qr1.Description.Trim() == "")
+                if (quickroomfolder.Description == null || quickroomfolder.Description.Trim() == "")
                 {
-                    qr1.Description = QuickRoom3Label;
+                    quickroomfolder.Description = QuickRoom3Label;
                 }
 
-                this.loadTree(i, qr1.Description, 30);
+                this.loadTree(quickroomItems, quickroomfolder.Description, 30);
             }
             else
             {
