@@ -725,13 +725,13 @@ namespace OutlookAddIn
 
             if (availableRooms.Count > 0)
             {
-                FreeRoomForm deleteForm; 
-                deleteForm = new FreeRoomForm(availableRooms, quickroomfolder.Description);
-                deleteForm.ShowDialog(new WindowWrapper((IntPtr)GetForegroundWindow()));
-                int retVal = deleteForm.returnValue;
+                FreeRoomForm freeRoomForm; 
+                freeRoomForm = new FreeRoomForm(availableRooms, quickroomfolder.Description);
+                freeRoomForm.ShowDialog(new WindowWrapper((IntPtr)GetForegroundWindow()));
+                int retVal = freeRoomForm.returnValue;
                 if (retVal != -1)
                 {
-                    deleteForm.Dispose();
+                    freeRoomForm.Dispose();
                     // returnValue is the index chosen in FreeRoomForm. It maps straight into
                     // availableRecipients because both lists are filled in the same order, one
                     // entry per free room; -1 means nothing was picked.
@@ -739,7 +739,7 @@ namespace OutlookAddIn
                 }
                 else
                 {
-                    deleteForm.Dispose();
+                    freeRoomForm.Dispose();
                     return null;
                 }
             }
