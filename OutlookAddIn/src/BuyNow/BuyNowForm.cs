@@ -51,7 +51,6 @@ namespace OutlookAddIn.BuyNow
 			dataStore.DataStoreFactory(this);
 			this.Closing +=new CancelEventHandler(BuyNowForm_Closing);
 			m_eFormState = Formstate.Initial;
-			m_eFormState = Formstate.Initial;
 		}
 
 		private void cancel_Click(object sender, System.EventArgs e)
@@ -555,9 +554,7 @@ namespace OutlookAddIn.BuyNow
 			if (m_eFormState == Formstate.ActivateNowProcessing)
 			{
 				SetFormActivateNow();
-				string fm;
-				fm = failureMessage;
-				errorProvider1.SetError(middlePanel.Controls.Find("productKey", false)[0], fm);
+				errorProvider1.SetError(middlePanel.Controls.Find("productKey", false)[0], failureMessage);
 				back.Enabled = true;
 
 				m_eFormState = Formstate.ActivateNowError;
