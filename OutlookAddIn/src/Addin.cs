@@ -141,11 +141,10 @@ namespace OutlookAddIn
                 this.datastore.DataStoreFactory(this.buyMe);
             }
             #endregion
-            GroupsControl manageGroups = null;
             // The previous groups window is released and collected before a new one is built over
             // the same Outlook folders.
             GC.Collect();  // IMPORTANT: force garbage collection to prevent ACCESS denied and lurking old versions
-            manageGroups = new GroupsControl(applicationObject); 
+            GroupsControl manageGroups = new GroupsControl(applicationObject); 
             // Owning the WPF dialog by the current foreground window keeps it in front of Outlook
             // and on the taskbar.
             System.Windows.Interop.WindowInteropHelper windowHelper = new System.Windows.Interop.WindowInteropHelper(manageGroups);
